@@ -1,0 +1,1 @@
+CREATE TABLE IF NOT EXISTS Employee (EmployeeID INTEGER PRIMARY KEY, Name TEXT, Position TEXT, Office TEXT, Age INT, Salary INT);
